@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using FenveNor.Util;
 
 public class DynamicScrollPicture : MonoBehaviour
 {
