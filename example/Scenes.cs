@@ -231,9 +231,12 @@ public static class Scenes
         score.gameObject.AddComponent<AudioSource>();
         score.scoreLabel = Label("ScoreLabel", "", score.gameObject);
         UIPanel end = Panel("EndPanel", null, false);
-        score.levelOneScore = Label("LevelOneScore", "", end.gameObject);
-        score.levelTwoScore = Label("LevelTwoScore", "", end.gameObject);
-        if (level == 3)
+        if (level < 3)
+        {
+            score.levelOneScore = Label("LevelOneScore", "", end.gameObject);
+            score.levelTwoScore = Label("LevelTwoScore", "", end.gameObject);
+        }
+        else
         {
             score.gameEndTotalScore = Label("TotalScore", "", end.gameObject);
             score.commentTextField = Label("Comment", "", end.gameObject);

@@ -48,7 +48,6 @@ namespace UnityEngine
 
         public static void Frame(float deltaTime)
         {
-            EndOfFrame();
             frameCount++;
             Time.deltaTime = deltaTime * Time.timeScale;
             time += Time.deltaTime;
