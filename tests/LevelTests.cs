@@ -38,6 +38,22 @@ public class LevelTests
     }
 
     [Fact]
+    public void ScoreEffectRisesFadesAndGoes()
+    {
+        StartLevel("level1", 1);
+        Moskitos()[0].transform.position = new Vector3(0, 0, 1);
+        Game.Touch(new Vector3(0, 0, 1));
+        SpriteText effect = Game.Find<SpriteText>("ScoreEffect(Clone)");
+        Assert.Equal("+ 300", effect.Text);
+
+        Game.Run(1f);
+        Assert.True(effect.transform.position.y > 25);
+        Assert.InRange(effect.GetComponent<Renderer>().material.color.a, 0.4f, 0.6f);
+        Game.Run(1.1f);
+        Assert.True(effect == null);
+    }
+
+    [Fact]
     public void TwoMoskitosAtOnceScoreDouble()
     {
         StartLevel("level1", 2);
