@@ -19,6 +19,18 @@ public class LevelTests
         return Game.Find<Score>("Score");
     }
 
+    private static void EndLevel()
+    {
+        Engine.PressKey(KeyCode.KeypadEnter);
+        Game.Run(0.1f);
+    }
+
+    private static void NextLevel()
+    {
+        Game.Tap("NextButton");
+        Game.Run(0.1f);
+    }
+
     private static MoskitoBehaviour[] Moskitos()
     {
         return (MoskitoBehaviour[])Object.FindObjectsOfType(typeof(MoskitoBehaviour));
@@ -159,8 +171,7 @@ public class LevelTests
         Game.Run(1f);
         Assert.Equal("0:57", Game.Text("TimeLabel"));
 
-        Engine.PressKey(KeyCode.KeypadEnter);
-        Game.Run(0.1f);
+        EndLevel();
         Assert.Equal("EndPanel", UIPanelManager.instance.CurrentPanel.gameObject.name);
         Assert.Equal("0", Game.Text("LevelOneScore"));
         Assert.Equal("-", Game.Text("LevelTwoScore"));
@@ -195,27 +206,21 @@ public class LevelTests
         StartLevel("level1", 1);
         string server = Game.StartServer();
         Game.Touch(Moskitos()[0].transform.position);
-        Engine.PressKey(KeyCode.KeypadEnter);
-        Game.Run(0.1f);
-        Game.Tap("NextButton");
-        Game.Run(0.1f);
-        Engine.PressKey(KeyCode.KeypadEnter);
-        Game.Run(0.1f);
+        EndLevel();
+        NextLevel();
+        EndLevel();
         Assert.Equal("300", Game.Text("LevelOneScore"));
         Assert.Equal("0", Game.Text("LevelTwoScore"));
 
-        Game.Tap("NextButton");
-        Game.Run(0.1f);
-        Engine.PressKey(KeyCode.KeypadEnter);
-        Game.Run(0.1f);
+        NextLevel();
+        EndLevel();
         Assert.Equal("300", Game.Text("TotalScore"));
         Assert.Equal("Moskito-Kuschler", Game.Text("Comment"));
         Assert.Equal("Bad", Game.Find<Sprite>("RankSprite").GetCurAnim().name);
         Assert.Contains("/api/highscore.php product=moskito&score=300", Game.Posts(server, 1));
         Assert.Equal(300, PlayerPrefs.GetInt("PERSONAL_HISCORE", 0));
 
-        Game.Tap("NextButton");
-        Game.Run(0.1f);
+        NextLevel();
         Assert.Equal("menu", Application.loadedLevelName);
     }
 
@@ -227,8 +232,7 @@ public class LevelTests
     {
         Score score = StartLevel("level3", 0);
         score.VaseBroken(Vector3.up, -total);
-        Engine.PressKey(KeyCode.KeypadEnter);
-        Game.Run(0.1f);
+        EndLevel();
         Assert.Equal(Localization.GetText(rank), Game.Text("Comment"));
     }
 }

@@ -148,6 +148,14 @@ public class MenuTests
         Assert.Null(UIPanelManager.instance.CurrentPanel);
     }
 
+    private static void Send(string contactField, string contact)
+    {
+        int i = 0;
+        Game.Find<UITextField>("nickname").SetInputText("Hans", ref i);
+        Game.Find<UITextField>(contactField).SetInputText(contact, ref i);
+        Game.Tap("SendButton");
+    }
+
     [Fact]
     public void FormSendsEntryWithEmailAndFillsItInAgain()
     {
@@ -155,10 +163,7 @@ public class MenuTests
         string server = Game.StartServer();
         Game.Run(0.1f);
         Assert.Null(Game.Find<UITextField>("phone"));
-        int i = 0;
-        Game.Find<UITextField>("nickname").SetInputText("Hans", ref i);
-        Game.Find<UITextField>("email").SetInputText("hans@mail.example", ref i);
-        Game.Tap("SendButton");
+        Send("email", "hans@mail.example");
 
         Assert.Equal("ThanksPanel", UIPanelManager.instance.CurrentPanel.gameObject.name);
         string posts = Game.Posts(server, 2);
@@ -178,10 +183,7 @@ public class MenuTests
         PlayerPrefs.SetString("countryCodeKey", "CH");
         Game.Run(0.1f);
         Assert.Null(Game.Find<UITextField>("email"));
-        int i = 0;
-        Game.Find<UITextField>("nickname").SetInputText("Hans", ref i);
-        Game.Find<UITextField>("phone").SetInputText("0791234567", ref i);
-        Game.Tap("SendButton");
+        Send("phone", "0791234567");
 
         string posts = Game.Posts(server, 2);
         Assert.Contains("participate=PHONE", posts);
