@@ -80,6 +80,8 @@ public static class Program
             case "show":
                 foreach (SpriteText label in UnityEngine.Object.FindObjectsOfType(typeof(SpriteText)))
                     Console.WriteLine(label.gameObject.name + ": " + label.Text);
+                foreach (UITextField textField in UnityEngine.Object.FindObjectsOfType(typeof(UITextField)))
+                    Console.WriteLine(textField.gameObject.name + ": [" + textField.Content + "]");
                 UIPanelManager panels = UIPanelManager.instance;
                 if (panels != null && panels.CurrentPanel != null)
                     Console.WriteLine("panel: " + panels.CurrentPanel.gameObject.name);
