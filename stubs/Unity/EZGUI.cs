@@ -153,12 +153,12 @@ public class SpriteText : MonoBehaviour
     public void SetColor(Color c) { color = c; }
 }
 
-/// <summary>Named frames played at a frame rate.</summary>
+/// <summary>Named frames played at 15 frames a second.</summary>
 public class SpriteAnimation
 {
+    internal const float framerate = 15f;
     public string name;
     public int frameCount = 1;
-    public float framerate = 15f;
     internal int position;
 
     public int GetCurPosition() { return position; }
@@ -188,7 +188,7 @@ public class SpriteBase : MonoBehaviour
             return;
         animTime += Time.deltaTime;
         SpriteAnimation anim = animations[curAnim];
-        int frame = (int)(animTime * anim.framerate);
+        int frame = (int)(animTime * SpriteAnimation.framerate);
         anim.position = frame < anim.frameCount ? frame : anim.frameCount - 1;
         if (frame >= anim.frameCount)
         {
@@ -225,7 +225,7 @@ public class SpriteBase : MonoBehaviour
     internal override void OnCloned()
     {
         base.OnCloned();
-        animations = System.Array.ConvertAll(animations, a => new SpriteAnimation { name = a.name, frameCount = a.frameCount, framerate = a.framerate });
+        animations = System.Array.ConvertAll(animations, a => new SpriteAnimation { name = a.name, frameCount = a.frameCount });
     }
 }
 

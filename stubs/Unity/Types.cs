@@ -124,8 +124,6 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled = true;
-
         internal virtual float reach { get { return 0; } }
     }
 
@@ -138,12 +136,12 @@ namespace UnityEngine
 
     public static class Physics
     {
-        /// <summary>The live, enabled colliders whose centre lies within radius plus their own.</summary>
+        /// <summary>The live colliders whose centre lies within radius plus their own.</summary>
         public static Collider[] OverlapSphere(Vector3 position, float radius)
         {
             List<Collider> hits = new List<Collider>();
             foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)))
-                if (c.enabled && (c.transform.position - position).magnitude <= radius + c.reach)
+                if ((c.transform.position - position).magnitude <= radius + c.reach)
                     hits.Add(c);
             return hits.ToArray();
         }
