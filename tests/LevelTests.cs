@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -138,16 +139,21 @@ public class LevelTests
         Moskitospawner spawner = Game.Find<Moskitospawner>("Spawner");
         spawner.maxNumberOfGoldMoskitos = spawner.maxNumberOfLadybugs = spawner.maxNumberOfNormalMoskitos = 0;
         spawner.chance = 0;
-        Game.Run(0.1f);
-        MoskitoBehaviour[] first = Moskitos();
-        Assert.Equal(10, first.Length);
-        Assert.All(first, m => Assert.True(m.myType == MoskitoBehaviour.MoskitoType.Fatty && !OffScreen(m)));
+        // Positions are read in the frame of the spawn: a mosquito is first updated in the next.
+        Engine.Frame(Game.Frame);
+        List<MoskitoBehaviour> seen = Moskitos().ToList();
+        Assert.Equal(10, seen.Count);
+        Assert.All(seen, m => Assert.True(m.myType == MoskitoBehaviour.MoskitoType.Fatty && !OffScreen(m)));
 
         spawner.chance = 1;
-        Game.Run(0.1f);
-        MoskitoBehaviour[] later = Moskitos().Where(m => !first.Contains(m)).ToArray();
-        Assert.NotEmpty(later);
-        Assert.All(later, m => Assert.True(OffScreen(m)));
+        for (int i = 0; i < 6; i++)
+        {
+            Engine.Frame(Game.Frame);
+            MoskitoBehaviour[] later = Moskitos().Where(m => !seen.Contains(m)).ToArray();
+            Assert.All(later, m => Assert.True(OffScreen(m)));
+            seen.AddRange(later);
+        }
+        Assert.True(seen.Count > 10);
     }
 
     private static bool OffScreen(MoskitoBehaviour m)
@@ -205,7 +211,8 @@ public class LevelTests
     {
         StartLevel("level1", 1);
         string server = Game.StartServer();
-        Game.Touch(Moskitos()[0].transform.position);
+        Moskitos()[0].transform.position = new Vector3(0, 0, 1);
+        Game.Touch(new Vector3(0, 0, 1));
         EndLevel();
         NextLevel();
         EndLevel();
