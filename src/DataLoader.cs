@@ -37,6 +37,7 @@ public class DataLoader : MonoBehaviour
 	bool loadAllData;
 	bool loadImages;
 	bool gotNewText;
+	bool levelSwitchStarted;
 	FileCache fileCache;
 	int languageType;
 	
@@ -74,6 +75,7 @@ public class DataLoader : MonoBehaviour
 		// FinalizeDataUpdate stops this coroutine if it finishes first.
 		yield return new WaitForSeconds(4.5f);
 		print("switch now");
+		levelSwitchStarted = true;
 		Application.LoadLevelAsync (Application.loadedLevel + 1);
 	}
 
@@ -200,8 +202,8 @@ public class DataLoader : MonoBehaviour
 				fileCache.ClearTemporaryCache();
 			}
 		}
-		// Switches level only if WaitAndLoad has not already left level 0.
-		if (Application.loadedLevel == 0)
+		// Switches level only if WaitAndLoad has not already started the switch.
+		if (Application.loadedLevel == 0 && !levelSwitchStarted)
 		{
 			Application.LoadLevelAsync(Application.loadedLevel + 1);
 		}
@@ -276,8 +278,8 @@ public class DataLoader : MonoBehaviour
 				{
 					loadAllData = true;
 				}
+				result = true;
 			}
-			result = true;
 		}
 		
 		GotCampaign(result);

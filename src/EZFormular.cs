@@ -57,7 +57,10 @@ public class EZFormular : MonoBehaviour
 		// treated as empty.
 		foreach (FormField f in formFields)
 		{
-			f.DefaultContent = f.uiField.Content;
+			if (f.uiField != null)
+			{
+				f.DefaultContent = f.uiField.Content;
+			}
 		}
 		
 		// Cancel is wired only when both exist, so CancelForm never sees a null panel.

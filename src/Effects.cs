@@ -109,6 +109,7 @@ public class Effects : MonoBehaviour
             ao.clip = clip;
             ao.transform.position = position;
             ao.pitch = pitch;
+            ao.Play();
             // The object lives for exactly the clip length; a pitch above 1 ends playback sooner,
             // a pitch below 1 is cut off.
             Destroy(ao.gameObject, clip.length);

@@ -48,9 +48,9 @@ public class LevelTimer : MonoBehaviour
             if (Input.GetKeyDown(KeyCode.KeypadEnter))
                 remainingTime = 0;
 
-            // Keeps counting below zero after the end; the end block runs once because it disables
-            // the touch sensor it checks.
-            remainingTime -= Time.deltaTime;
+            // Stops at zero after the end; the end block runs once because it disables the touch
+            // sensor it checks.
+            remainingTime = Mathf.Max(0, remainingTime - Time.deltaTime);
 
             int min = (int)remainingTime / 60;
             // Example: 75.4 seconds gives min 1 and sec 15, shown as "1:15"; 7 seconds shows as

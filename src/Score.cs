@@ -167,8 +167,9 @@ public class Score : MonoBehaviour
 
             StartCoroutine(hsServer.UploadHighscore(lastAchievedScore));
 
-            // Stored regardless of the previous value, so a lower score replaces the saved best.
-            PlayerPrefs.SetInt("PERSONAL_HISCORE", lastAchievedScore);
+            // Stored only when it beats the saved best.
+            if (lastAchievedScore > PlayerPrefs.GetInt("PERSONAL_HISCORE", int.MinValue))
+                PlayerPrefs.SetInt("PERSONAL_HISCORE", lastAchievedScore);
         }
     }
 

@@ -16,7 +16,6 @@ public class TouchKill : MonoBehaviour
         if (LevelTimer.paused || Time.timeScale < 1) return;
 
         if (Input.touchCount > lastTouchCount) {
-			this.lastTouchCount = Input.touchCount;
             Debug.LogWarning("Foreach nötig? könnte evtl letzten nehmen ..");
 
             foreach (Touch t in Input.touches) {
@@ -25,6 +24,7 @@ public class TouchKill : MonoBehaviour
 				}
 			}
 		}
+		this.lastTouchCount = Input.touchCount;
 		
 		if(Input.GetMouseButtonDown(0)) {
 			TestHit(new Vector2(Input.mousePosition.x, Input.mousePosition.y));

@@ -11,7 +11,7 @@ public class WettbewerbScorePost : EZFormular {
 	
 	protected override void HandleFormLocally(Dictionary<string, string> formContent) {
 		foreach (FormField ff in formFields) {
-			if (ff != null) {
+			if (ff != null && ff.uiField != null) {
 				// Each field is saved under its name plus "Key", the same key FillOutExisting
 				// reads back.
 				PlayerPrefs.SetString(ff.name+"Key", ff.uiField.Content);

@@ -48,6 +48,7 @@ public class LevelTests
 
         Assert.Equal("Punkte: 300", Game.Text("ScoreLabel"));
         Assert.True(moskito == null);
+        Assert.True(Game.Find<AudioSource>("SoundEffect(Clone)").isPlaying);
     }
 
     [Fact]
@@ -229,6 +230,15 @@ public class LevelTests
 
         NextLevel();
         Assert.Equal("menu", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void LowerScoreKeepsPersonalHighscore()
+    {
+        StartLevel("level3", 0);
+        PlayerPrefs.SetInt("PERSONAL_HISCORE", 1000);
+        EndLevel();
+        Assert.Equal(1000, PlayerPrefs.GetInt("PERSONAL_HISCORE", 0));
     }
 
     [Theory]

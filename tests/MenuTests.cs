@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -173,6 +174,20 @@ public class MenuTests
         Game.Load("menu");
         Game.Run(0.1f);
         Assert.Equal("Hans", Game.Find<UITextField>("nickname").Content);
+    }
+
+    [Fact]
+    public void FormFieldWithoutTextFieldIsSkipped()
+    {
+        Game.Start("menu");
+        WettbewerbScorePost form = Game.Find<WettbewerbScorePost>("CompetitionForm");
+        form.formFields = form.formFields.Append(new EZFormular.FormField { name = "city" }).ToArray();
+        Game.Run(0.1f);
+        Send("email", "hans@mail.example");
+        Assert.Equal("ThanksPanel", UIPanelManager.instance.CurrentPanel.gameObject.name);
+
+        Game.Tap("CancelButton");
+        Assert.Equal("MainPanel", UIPanelManager.instance.CurrentPanel.gameObject.name);
     }
 
     [Fact]

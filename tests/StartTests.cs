@@ -54,6 +54,18 @@ public class StartTests
     }
 
     [Fact]
+    public void CampaignRefusedByServerChangesNothing()
+    {
+        Game.Start("loader");
+        string server = Game.StartServer();
+        File.WriteAllText(Path.Combine(server, "campaign.json"), "{\"success\":\"false\"}");
+        Game.StartUp();
+
+        Assert.Equal("Spielen!", Game.Text("PlayLabel"));
+        Assert.Equal("XX", PlayerPrefs.GetString("countryCodeKey", "XX"));
+    }
+
+    [Fact]
     public void NewLanguageOrCampaignReloadsAllAndSameDataKeepsCache()
     {
         string data = Game.Start("loader");

@@ -49,6 +49,7 @@ namespace UnityEngine
     {
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
         public static int Abs(int value) { return Math.Abs(value); }
+        public static float Max(float a, float b) { return Math.Max(a, b); }
     }
 
     public static class Random
